@@ -43,7 +43,7 @@ namespace Quarovan.WTIStability
         /// </summary>
         public void SetSliceIndices()
         {
-            Slices.Sort();
+            slices.Sort();
             for (var i = 0; i < slices.Count; i++)
             {
                 slices[i].Index = i;

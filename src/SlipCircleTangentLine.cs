@@ -247,7 +247,7 @@ namespace Quarovan.WTIStability
             }
 
             // Automatic heights from soil layers are used only when requested and the model option
-            // is steady or transient state; in every other case the user limits are divided
+            // uses the uplift-Van grids; in every other case the user limits are divided
             // evenly.
             if (this.AutomaticAtBoundaries && this.IsAutomaticBoundariesApplicable())
             {
@@ -256,16 +256,16 @@ namespace Quarovan.WTIStability
                 // Determine automatic at boundaries by looking at location of interior points (used for height min top, max bottom)
                 // When there is no interior present, middle of grid is used
                 var pBermCt = this.stabilityModel.SurfaceLine2.CharacteristicPoints.GetGeometryPoint(
-                    CharacteristicPointType.BerenTop);
+                    CharacteristicPointType.DikeToeAtPolder);
                 // The vertical position used to read the layers lies midway between two
                 // surface-line points when an inside shoulder exists, else midway between two
                 // other points, and finally midway along the tangent-line x range.
                 if (IsInsideShoulderPresent())
                 {
                     var pDijkzoom = this.stabilityModel.SurfaceLine2.CharacteristicPoints.GetGeometryPoint(
-                        CharacteristicPointType.VertikaalInsteek);
+                        CharacteristicPointType.ShoulderBaseInside);
                     var pTeenBG = this.stabilityModel.SurfaceLine2.CharacteristicPoints.GetGeometryPoint(
-                        CharacteristicPointType.TeenBinnenSloot);
+                        CharacteristicPointType.ShoulderTopInside);
                     xToUse = 0.5 * (pTeenBG.X + pDijkzoom.X);
                 }
                 else
@@ -303,7 +303,7 @@ namespace Quarovan.WTIStability
 
                     double bottomAquiferTopLevel;
                     // With a single layer there is no aquifer boundary to use, so the lower limit
-                    // is 10 below the BerenTop point, but not below the bottom of the geometry.
+                    // is 10 below the DikeToeAtPolder point, but not below the bottom of the geometry.
                     if (soilProfile1D.Layers.Count == 1)
                     {
                         if (pBermCt != null)
@@ -505,8 +505,8 @@ namespace Quarovan.WTIStability
         {
             // Without a model this is false, so automatic mode never reads the surface line of a
             // missing model.
-            return this.stabilityModel != null && (this.stabilityModel.ModelOption == ModelOptions.SteadyState
-                                             || this.stabilityModel.ModelOption == ModelOptions.TransientState);
+            return this.stabilityModel != null && (this.stabilityModel.ModelOption == ModelOptions.UpliftVan
+                                             || this.stabilityModel.ModelOption == ModelOptions.upliftVanBishop);
         }
 
         /// <summary>
@@ -519,17 +519,17 @@ namespace Quarovan.WTIStability
         {
             bool result = false;
 
-            var b1 = this.stabilityModel.SurfaceLine2.IsDefined(CharacteristicPointType.TeenBinnenSloot);
-            var pTeenBG = b1 ? this.stabilityModel.SurfaceLine2.CharacteristicPoints.GetGeometryPoint(CharacteristicPointType.TeenBinnenSloot)
+            var b1 = this.stabilityModel.SurfaceLine2.IsDefined(CharacteristicPointType.ShoulderTopInside);
+            var pTeenBG = b1 ? this.stabilityModel.SurfaceLine2.CharacteristicPoints.GetGeometryPoint(CharacteristicPointType.ShoulderTopInside)
                               : null;
 
-            var b2 = this.stabilityModel.SurfaceLine2.IsDefined(CharacteristicPointType.VertikaalInsteek);
-            var pDijkzoom = b2 ? this.stabilityModel.SurfaceLine2.CharacteristicPoints.GetGeometryPoint(CharacteristicPointType.VertikaalInsteek): null;
+            var b2 = this.stabilityModel.SurfaceLine2.IsDefined(CharacteristicPointType.ShoulderBaseInside);
+            var pDijkzoom = b2 ? this.stabilityModel.SurfaceLine2.CharacteristicPoints.GetGeometryPoint(CharacteristicPointType.ShoulderBaseInside): null;
 
             if (pTeenBG != null && pDijkzoom != null)
             {
                 // A shoulder counts as present only when both points are defined and the
-                // VertikaalInsteek point lies left of the TeenBinnenSloot point.
+                // ShoulderBaseInside point lies left of the ShoulderTopInside point.
                 result = pDijkzoom.X < pTeenBG.X;
             }
 

@@ -569,14 +569,14 @@ namespace Quarovan.WTIStability
         /// </summary>
         public bool IsUpliftVan
         {
-            get { return ModelOption == ModelOptions.UpliftVanSpecific; }
+            get { return ModelOption == ModelOptions.UpliftVan; }
             set
             {
                 // Setting false leaves ModelOption unchanged. Only true switches to
-                // UpliftVanSpecific.
+                // UpliftVan.
                 if (value)
                 {
-                    ModelOption = ModelOptions.UpliftVanSpecific;
+                    ModelOption = ModelOptions.UpliftVan;
                 }
             }
         }
@@ -717,15 +717,15 @@ namespace Quarovan.WTIStability
         {
             get
             {
-                // Only these three options report the stored algorithm. All others report Grid,
+                // Only these three options report the stored algorithm. All others report GridSearch,
                 // while the stored value is kept for when the option changes back.
                 if (ModelOption == ModelOptions.Bishop ||
                     ModelOption == ModelOptions.Spencer ||
-                    ModelOption == ModelOptions.UpliftVanSpecific)
+                    ModelOption == ModelOptions.UpliftVan)
                 {
                     return searchAlgorithm;
                 }
-                return SearchAlgorithm.Grid;
+                return SearchAlgorithm.GridSearch;
             }
             set
             {

@@ -191,7 +191,7 @@ namespace Quarovan.WTIStability
                 return errorList.ToArray();
             }
 
-            if (model.ModelOption == ModelOptions.spencer)
+            if (model.ModelOption == ModelOptions.Spencer)
             {
                 // slipPlaneErrorList is readonly and set in the constructor, so it is never null
                 // here and PopulateErrorList is not called from this path. The list holds whatever
@@ -288,7 +288,7 @@ namespace Quarovan.WTIStability
         /// <returns>Validation results</returns>
         public IValidationResult[] ValidateSpencer()
         {
-            if (model.ModelOption == ModelOptions.spencer)
+            if (model.ModelOption == ModelOptions.Spencer)
             {
                 // The checks are ordered, and only the first failing check is returned. Without
                 // the genetic algorithm, at least one slip plane is needed unless planes are
@@ -334,7 +334,7 @@ namespace Quarovan.WTIStability
         {
             var errorList2 = new List<IValidationResult>();
 
-            if (model.ModelOption == ModelOptions.upliftVan || model.ModelOption == ModelOptions.upliftVanBishop)
+            if (model.ModelOption == ModelOptions.UpliftVan || model.ModelOption == ModelOptions.upliftVanBishop)
             {
                 if (model.SlipPlaneUpliftVan != null)
                 {
@@ -531,10 +531,10 @@ namespace Quarovan.WTIStability
         public IValidationResult[] ValidateUniformLoads()
         {
             var  errorList = new List<IValidationResult>();
-            if (model.ModelOption == ModelOptions.bishopNormal
-                || model.ModelOption == ModelOptions.spencer
+            if (model.ModelOption == ModelOptions.Bishop
+                || model.ModelOption == ModelOptions.Spencer
                 || model.ModelOption == ModelOptions.bishopNormalAndUpliftVan
-                || model.ModelOption == ModelOptions.upliftVan
+                || model.ModelOption == ModelOptions.UpliftVan
                 || model.ModelOption == ModelOptions.upliftVanBishop)
             {
                 foreach (var uniformLoad in model.UniformLoads)
@@ -1303,7 +1303,7 @@ namespace Quarovan.WTIStability
 
         private bool IsBishopVariant()
         {
-            return model.ModelOption == ModelOptions.bishopNormal || model.ModelOption == ModelOptions.bishopNormalAndUpliftVan;
+            return model.ModelOption == ModelOptions.Bishop || model.ModelOption == ModelOptions.bishopNormalAndUpliftVan;
         }
     }
 }
