@@ -190,6 +190,12 @@ namespace Quarovan.WTIStability.Tests
             var model = new TestDike().Build();
             var generator = new RTOCalculationgrid(model);
             var circle = new SlipCircle();
+            model.SearchAlgorithm = SearchAlgorithm.Genetic;
+            generator.CreateGrid(model);
+            Assert.Equal(0, model.SlipCircle.SlipCircleGrid.GridXRight);
+            model.SearchAlgorithm = SearchAlgorithm.GridSearch;
+            generator.CreateGrid(model);
+            Assert.Equal(34, model.SlipCircle.SlipCircleGrid.GridXRight);
 
             generator.UpdateBishopGrid(circle);
             generator.CreateZone(model);

@@ -12,12 +12,17 @@ namespace Quarovan.WTIStability.Tests
     /// </summary>
     internal class TestDike
     {
-        public bool Ditch = true;
-        public bool Shoulder;
-        public bool OneLayer;
-        public bool Aquifer = true;
-        public double SandTopAtRight = -3;
-        public double RiverLevel = 4;
+        public bool Ditch { get; set; } = true;
+
+        public bool Shoulder { get; set; }
+
+        public bool OneLayer { get; set; }
+
+        public bool Aquifer { get; set; } = true;
+
+        public double SandTopAtRight { get; set; } = -3;
+
+        public double RiverLevel { get; set; } = 4;
 
         public StabilityModel Build()
         {

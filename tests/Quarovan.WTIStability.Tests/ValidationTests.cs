@@ -64,7 +64,7 @@ namespace Quarovan.WTIStability.Tests
         }
 
         [Fact]
-        public void Validate_ManualGridThatCannotReachTheSurface_ReportsNoIntersection()
+        public void Validate_ManualGridOutOfReachOfTheSurface_ReportsCircleChecks()
         {
             var model = new TestDike().Build();
             model.SlipCircle.Auto = false;
@@ -76,12 +76,16 @@ namespace Quarovan.WTIStability.Tests
             var tangentLine = model.SlipCircle.SlipCircleTangentLine;
             tangentLine.TangentLineNumber = 3;
             const string noIntersection = "No slip circle of the grid meets the surface line twice.";
+            const string notWithinGeometry = "Not every slip circle of the grid meets the surface line within the geometry.";
 
             grid.GridZBottom = 7;
             grid.GridZTop = 16;
             tangentLine.TangentLineZTop = 2;
             tangentLine.TangentLineZBottom = -3;
-            Assert.DoesNotContain(Validator.Validate(model), r => r.Text == noIntersection);
+            Assert.DoesNotContain(Validator.Validate(model), r => r.Text == noIntersection || r.Text == notWithinGeometry);
+
+            tangentLine.TangentLineZBottom = -30;
+            Assert.Contains(Validator.Validate(model), r => r.MessageType == ValidationResultType.Warning && r.Text == notWithinGeometry);
 
             grid.GridZBottom = 30;
             grid.GridZTop = 40;
