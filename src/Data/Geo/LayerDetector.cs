@@ -37,7 +37,7 @@ namespace Quarovan.WTIStability.Data.Geo
             foreach (var layer in layers)
             {
                 var heights = layer.GeometrySurface.GetVerticalCut(x);
-                if (heights.Count > 0 && heights.Max() - heights.Min() > 1e-9)
+                if (heights.Count > 0 && heights.Max() - heights.Min() > Constants.CAlmostZero)
                 {
                     layerList.Add(new LayerIntersection(layer, new Point2D(x, heights.Max()), new Point2D(x, heights.Min())));
                 }

@@ -9,11 +9,11 @@ namespace Quarovan.WTIStability.Data.Standard
     public static class Extensions
     {
         /// <summary>
-        /// True when the two values differ by less than 1e-9.
+        /// True when the two values differ by less than Constants.CAlmostZero.
         /// </summary>
         public static bool AlmostEquals(this double value, double other)
         {
-            return Math.Abs(value - other) < 1e-9;
+            return Math.Abs(value - other) < Constants.CAlmostZero;
         }
 
         /// <summary>
