@@ -37,9 +37,10 @@ namespace Quarovan.WaternetCreator
         }
 
         /// <summary>
-        /// Fills the waternet: the phreatic line at river level up to the outer slope, falling to
-        /// polder level at DikeToeAtPolder and at polder level beyond, nowhere above the surface;
-        /// the head line of the aquifer at river level.
+        /// Fills the waternet: the phreatic line at river level up to where it meets the outer slope
+        /// (open water over the foreland), falling to polder level at DikeToeAtPolder and kept below
+        /// the surface in between, at polder level beyond (open water over a ditch); the head line of
+        /// the aquifer at river level.
         /// </summary>
         public void UpdateWaternet(Waternet waternet, Location location)
         {
@@ -64,14 +65,14 @@ namespace Quarovan.WaternetCreator
             }
 
             // Every point of the surface line is a point of the phreatic line, so that the line
-            // between two points stays below the surface as well.
+            // between two points in the dike body stays below the surface as well.
             var xs = surface.CalcPoints.Select(p => p.X).Concat(new[] { xRiver, xToe }).Distinct().OrderBy(x => x);
             foreach (double x in xs)
             {
                 double level = x <= xRiver ? riverLevel
                     : x >= xToe ? polderLevel
-                    : riverLevel + (polderLevel - riverLevel) * (x - xRiver) / (xToe - xRiver);
-                waternet.PhreaticLine.CalcPoints.Add(new Point2D(x, Math.Min(level, surface.GetZatX(x))));
+                    : Math.Min(riverLevel + (polderLevel - riverLevel) * (x - xRiver) / (xToe - xRiver), surface.GetZatX(x));
+                waternet.PhreaticLine.CalcPoints.Add(new Point2D(x, level));
             }
 
             waternet.HeadLine.CalcPoints.Add(new Point2D(left, riverLevel));

@@ -17,11 +17,11 @@ namespace Quarovan.WTIStability.Tests
             var waternet = model.GeotechnicsData.CurrentWaternet;
             var surface = model.SurfaceLine2.Geometry;
             Assert.Equal(4, waternet.PhreaticLine.GetZatX(50.0 / 3), 6);
-            Assert.Equal(0, waternet.PhreaticLine.GetZatX(5), 6);
+            Assert.Equal(4, waternet.PhreaticLine.GetZatX(5), 6);
             Assert.Equal(-0.5, waternet.PhreaticLine.GetZatX(34), 6);
-            Assert.Equal(-1.5, waternet.PhreaticLine.GetZatX(44), 6);
+            Assert.Equal(-0.5, waternet.PhreaticLine.GetZatX(44), 6);
             Assert.Equal(-0.5, waternet.PhreaticLine.GetZatX(55), 6);
-            Assert.All(waternet.PhreaticLine.CalcPoints, p => Assert.True(p.Z <= surface.GetZatX(p.X) + 1e-9));
+            Assert.All(waternet.PhreaticLine.CalcPoints.Where(p => p.X > 50.0 / 3 && p.X < 34), p => Assert.True(p.Z <= surface.GetZatX(p.X) + 1e-9));
             Assert.Equal(new double[] { 0, 4, 60, 4 }, waternet.HeadLine.CalcPoints.SelectMany(p => new[] { p.X, p.Z }));
         }
 
