@@ -10,9 +10,9 @@ namespace Quarovan.WTIStability
     /// </summary>
     public class MultiplicationFactorOnCPhiForUplift
     {
-        [Unit(UnitType.Waterlevel)]
+        [Unit(UnitType.None)]
         public double UpliftFactor { get; set; }
-        [Unit(UnitType.Waterlevel)]
+        [Unit(UnitType.None)]
         public double MultiplicationFactor { get; set; }
     }
 }

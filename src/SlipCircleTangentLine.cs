@@ -302,9 +302,9 @@ namespace Quarovan.WTIStability
                     var soilProfile1D = this.stabilityModel.SoilProfile.GetSoilProfile1D(xToUse);
 
                     double bottomAquiferTopLevel;
-                    // With a single layer there is no aquifer boundary to use, so the lower limit
-                    // is 10 below the DikeToeAtPolder point, but not below the bottom of the geometry.
-                    if (soilProfile1D.Layers.Count == 1)
+                    // With a single layer, or none, there is no aquifer boundary to use, so the lower
+                    // limit is 10 below the DikeToeAtPolder point, but not below the bottom of the geometry.
+                    if (soilProfile1D.Layers.Count <= 1)
                     {
                         if (pBermCt != null)
                         {
@@ -381,10 +381,9 @@ namespace Quarovan.WTIStability
                                 2); // shaves off decimals, ceil = all decimals
 
                             // When the gap is an exact multiple of the spacing the extra part is
-                            // removed. Example: gap 9, spacing 3 first gives 4 parts, 4 times 3 is
-                            // 12, not 9, so it stays; the check only matches when parts times
-                            // spacing equals the gap.
-                            if (Math.Abs(intermediateTangentLinesCount * boundaryHeightThreshold - (top - bottom))
+                            // removed. Example: gap 9, spacing 3 first gives 4 parts; 3 times 3 is
+                            // 9, so 3 parts remain and the lines lie at 3 and 6.
+                            if (Math.Abs((intermediateTangentLinesCount - 1) * boundaryHeightThreshold - (top - bottom))
                                 < 0.000000001)
                             {
                                 intermediateTangentLinesCount = Math.Max(intermediateTangentLinesCount - 1, 2);
@@ -402,16 +401,15 @@ namespace Quarovan.WTIStability
                     }
 
                     // Extra lines 0.5 and 1 below the lowest height are added only while they stay
-                    // above the geometry bottom. If boundaryHeights is empty here, indexing would
-                    // throw.
-                    if (this.boundaryHeights[this.boundaryHeights.Count - 1].Height - 0.5
+                    // above the geometry bottom, and only when there is a lowest height at all.
+                    if (this.boundaryHeights.Count > 0 && this.boundaryHeights[this.boundaryHeights.Count - 1].Height - 0.5
                         > this.stabilityModel.SoilProfile.Geometry.Bottom)
                     {
                         tangentLinesInBetweenUpperAndLowerLimit.Add(
                             new TangentLine(this.boundaryHeights[this.boundaryHeights.Count - 1].Height - 0.5));
                     }
 
-                    if (this.boundaryHeights[this.boundaryHeights.Count - 1].Height - 1
+                    if (this.boundaryHeights.Count > 0 && this.boundaryHeights[this.boundaryHeights.Count - 1].Height - 1
                         > this.stabilityModel.SoilProfile.Geometry.Bottom)
                     {
                         tangentLinesInBetweenUpperAndLowerLimit.Add(

@@ -112,8 +112,8 @@ namespace Quarovan.WTIStability
             get
             {
                 return Math.Min(this.StabilityModel.GeometryData.Right, 
-                                Math.Max(SlipPlaneLeftGrid.GridXLeft, 
-                                SlipPlaneRightGrid.GridXLeft) + 7.5);
+                                Math.Max(SlipPlaneLeftGrid.GridXRight, 
+                                SlipPlaneRightGrid.GridXRight) + 7.5);
             }
         }
         #endregion

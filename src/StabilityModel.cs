@@ -249,7 +249,7 @@ namespace Quarovan.WTIStability
         public virtual void Dispose()
         {
             this.slipCircle.StabilityModel = null;
-            this.slipPlaneUpliftVan.StabilityModel = this;
+            this.slipPlaneUpliftVan.StabilityModel = null;
             soilProfile = null;
             createdSurfaceLineToDispose = null;
             slipPlaneUpliftVan.Dispose();
@@ -849,6 +849,8 @@ namespace Quarovan.WTIStability
             // UpdateConsolidatorsAndConsolidated then returns this matrix instead of starting the
             // rebuild again.
             consolidationMatrixDirty = false;
+            // The values set so far are kept aside, to be mapped onto the current layers below.
+            var consolidationValues = consolidationMatrix.ConsolidationValues.ToList();
             // Clear the matrix
             consolidationMatrix.Consolidators.Clear();
             consolidationMatrix.Consolidated.Clear();
@@ -871,13 +873,13 @@ namespace Quarovan.WTIStability
                 consolidationMatrix.Consolidated.Add(surface);
             }
          
-            UpdateConsolidatorsAndConsolidated();
+            UpdateConsolidatorsAndConsolidated(consolidationValues);
         }
 
-        private void UpdateConsolidatorsAndConsolidated()
+        private void UpdateConsolidatorsAndConsolidated(IEnumerable<ConsolidationValue> consolidationValues)
         {
 
-            foreach (ConsolidationValue consolidationValue in consolidationMatrix.ConsolidationValues)
+            foreach (ConsolidationValue consolidationValue in consolidationValues)
             {
                 object newConsolidator = consolidationValue.Consolidator;
                 object newConsolidated = consolidationValue.Consolidated;

@@ -193,13 +193,9 @@ namespace Quarovan.WTIStability
 
             if (model.ModelOption == ModelOptions.Spencer)
             {
-                // slipPlaneErrorList is readonly and set in the constructor, so it is never null
-                // here and PopulateErrorList is not called from this path. The list holds whatever
-                // the last PopulateErrorList call left in it, which may be empty.
-                if (slipPlaneErrorList == null)
-                {
-                    PopulateErrorList();
-                }
+                // This rebuilds the cached slip-plane results from the current model before they
+                // are read, so the results of an earlier call or of edited planes are not reported.
+                PopulateErrorList();
 
                 if (slipPlaneErrorList == null)
                 {
@@ -702,10 +698,11 @@ namespace Quarovan.WTIStability
                 double z = 0.0D;
                 double z2 = 0.0D;
 
-                if (model.SlipCircle.Auto == true || model.SlipPlaneUpliftVan.SlipCircleTangentLine.IsAutomaticAtBoundaries())
+                if ((model.SlipCircle.Auto == true || model.SlipPlaneUpliftVan.SlipCircleTangentLine.IsAutomaticAtBoundaries())
+                    && model.SlipPlaneUpliftVan.SlipCircleTangentLine.BoundaryHeights.Count > 0)
                 {
-                    // Max() and Min() compare the boundary height objects themselves. An empty
-                    // BoundaryHeights collection would throw here.
+                    // Max() and Min() compare the boundary height objects themselves. Without
+                    // boundary heights the user limits below are used.
                     z = model.SlipPlaneUpliftVan.SlipCircleTangentLine.BoundaryHeights.Max().Height;
                     z2 = model.SlipPlaneUpliftVan.SlipCircleTangentLine.BoundaryHeights.Min().Height;
                 }
@@ -768,9 +765,10 @@ namespace Quarovan.WTIStability
             {
                 var surfaceLine2 = model.GeometryData.SurfaceLine;
 
-                // This radius uses the Bishop slip-circle grid top with the uplift-Van tangent
+                // Each radius runs from the top of its uplift-Van grid down to the bottom tangent
                 // line. The distances below use the uplift-Van grid corners.
-                double radius = Math.Abs(model.SlipCircle.SlipCircleGrid.GridZTop - model.SlipPlaneUpliftVan.SlipCircleTangentLine.TangentLineZBottom);
+                double radius = Math.Abs(model.SlipPlaneUpliftVan.SlipPlaneLeftGrid.GridZTop - model.SlipPlaneUpliftVan.SlipCircleTangentLine.TangentLineZBottom);
+                double radius2 = Math.Abs(model.SlipPlaneUpliftVan.SlipPlaneRightGrid.GridZTop - model.SlipPlaneUpliftVan.SlipCircleTangentLine.TangentLineZBottom);
                 double x3 = model.SlipPlaneUpliftVan.SlipPlaneLeftGrid.GridXLeft - model.GeometryData.Left;
                 double z3 = model.SlipPlaneUpliftVan.SlipPlaneLeftGrid.GridZTop - surfaceLine2.GetZatX(model.GeometryData.Left);
                 if (radius * radius > x3 * x3 + z3 * z3)
@@ -780,7 +778,7 @@ namespace Quarovan.WTIStability
 
                 double x4 = model.SlipPlaneUpliftVan.SlipPlaneRightGrid.GridXRight - model.GeometryData.Right;
                 double z4 = model.SlipPlaneUpliftVan.SlipPlaneRightGrid.GridZTop - surfaceLine2.GetZatX(model.GeometryData.Right);
-                if (radius * radius > x4 * x4 + z4 * z4)
+                if (radius2 * radius2 > x4 * x4 + z4 * z4)
                 {
                     errorList.Add(new ValidationResult(ValidationResultType.Warning, LocalizationManager.GetTranslatedText(GetType(), "NoIntersectionForAllSlidingPlanes")));
                 }

@@ -40,6 +40,10 @@ namespace Quarovan.WTIStability.Tests
             Assert.DoesNotContain(oldLoad, matrix.Consolidators);
             Assert.Contains(model.ConsolidationLoad, matrix.Consolidators);
             Assert.Equal(0.8, Assert.Single(model.XmlConsolidationValues).Value);
+
+            model.SoilProfile = new TestDike().Build().SoilProfile;
+            var value = Assert.Single(model.ConsolidationMatrix.ConsolidationValues);
+            Assert.Equal(new object[] { model.ConsolidationLoad, model.SoilProfile.Surfaces[0], 0.8 }, new[] { value.Consolidator, value.Consolidated, value.Value });
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System.Linq;
 using Quarovan.WTIStability.Data.Geo;
+using Quarovan.WTIStability.Data.Standard;
 using Xunit;
 
 namespace Quarovan.WTIStability.Tests
@@ -49,6 +50,24 @@ namespace Quarovan.WTIStability.Tests
         }
 
         [Fact]
+        public void TangentLines_AutomaticGridWithoutLayersAtTheInnerSlope_AreEmpty_AndValidationUsesTheUserLimits()
+        {
+            // The toe lies past the profile, so the vertical midway along the inner slope meets no layer.
+            var model = new TestDike().Build();
+            model.IsUpliftVan = true;
+            model.SlipCircle.Auto = false;
+            model.CharacteristicPoints.Single(p => p.CharacteristicPointType == CharacteristicPointType.DikeToeAtPolder).GeometryPoint.X = 110;
+            var tangentLine = model.SlipPlaneUpliftVan.SlipPlaneTangentLine;
+            tangentLine.AutomaticAtBoundaries = true;
+            tangentLine.IsAutomaticGrid = true;
+
+            tangentLine.UpdateBoundaries();
+
+            Assert.Empty(tangentLine.BoundaryHeights);
+            Assert.Contains(Validator.Validate(model), r => r.Text == "No slip circle of the grid meets the surface line twice.");
+        }
+
+        [Fact]
         public void SlipCircleGrid_BoundsAndIntervals_AndASinglePointGridTakesTheTolerance()
         {
             var grid = new SlipCircleGrid { GridXLeft = 10, GridXRight = 20, GridZBottom = 5, GridZTop = 15, XIntervalNumber = 5, ZIntervalNumber = 4 };
@@ -68,10 +87,12 @@ namespace Quarovan.WTIStability.Tests
             model.SlipCircle.SlipCircleGrid.GridXLeft = 5;
             model.SlipCircle.SlipCircleGrid.GridXRight = 55;
             model.SlipPlaneUpliftVan.SlipPlaneLeftGrid.GridXLeft = 10;
+            model.SlipPlaneUpliftVan.SlipPlaneLeftGrid.GridXRight = 20;
             model.SlipPlaneUpliftVan.SlipPlaneRightGrid.GridXLeft = 30;
+            model.SlipPlaneUpliftVan.SlipPlaneRightGrid.GridXRight = 40;
 
             Assert.Equal(new double[] { 0, 60 }, new[] { model.SlipCircle.XLeft, model.SlipCircle.XRight });
-            Assert.Equal(new[] { 2.5, 37.5 }, new[] { model.SlipPlaneUpliftVan.XLeft, model.SlipPlaneUpliftVan.XRight });
+            Assert.Equal(new[] { 2.5, 47.5 }, new[] { model.SlipPlaneUpliftVan.XLeft, model.SlipPlaneUpliftVan.XRight });
         }
     }
 }

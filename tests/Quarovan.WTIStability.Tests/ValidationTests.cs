@@ -54,6 +54,7 @@ namespace Quarovan.WTIStability.Tests
             var outside = new GeometryPoint { X = -5, Z = 0 };
             var slipPlane = model.CreateSlipPlane(new List<GeometryPoint> { outside, new GeometryPoint { X = 30, Z = -2 } }, true);
             model.CreateSlipPlane(new List<GeometryPoint> { new GeometryPoint { X = 20, Z = 6 }, new GeometryPoint { X = 40, Z = -1 } }, true);
+            Assert.Contains(model.ValidateSlipPlane(), r => r.Text == "The slip plane lies partly outside the profile.");
 
             var results = Validator.Validate(model);
 
@@ -121,6 +122,24 @@ namespace Quarovan.WTIStability.Tests
             Assert.Contains("Number of tangent lines is 0, below the lower bound of 1.", texts);
             Assert.Contains("Tangent line bottom is greater than tangent line top ", texts);
             Assert.Equal(2, model.GetErrorList(upliftVan).Count());
+        }
+
+        [Fact]
+        public void Validate_ManualUpliftVanGrids_MeasureEachRadiusFromItsOwnGridTop()
+        {
+            var model = new TestDike().Build();
+            model.IsUpliftVan = true;
+            model.SlipCircle.Auto = false;
+            model.SlipCircle.SlipCircleGrid.GridZTop = 40;
+            var upliftVan = model.SlipPlaneUpliftVan;
+            upliftVan.SlipPlaneLeftGrid.GridXLeft = 24;
+            upliftVan.SlipPlaneLeftGrid.GridZTop = 8;
+            upliftVan.SlipPlaneRightGrid.GridXRight = 55;
+            upliftVan.SlipPlaneRightGrid.GridZTop = 4;
+            upliftVan.SlipPlaneTangentLine.TangentLineZBottom = -3;
+
+            // Only the right grid's circles, 7 m in radius, reach past the right edge 6.4 m away.
+            Assert.Single(Validator.Validate(model), r => r.Text == "Not every slip circle of the grid meets the surface line within the geometry.");
         }
     }
 }
