@@ -785,7 +785,7 @@ namespace Quarovan.WTIStability
 
                 // With no organic thickness above the aquifer, the second point is moved a third
                 // of the way towards the mid point and stays at pt2's level.
-                if (dZ < 1e-9)
+                if (dZ < Constants.CAlmostZero)
                 {
                     pt2a.X = pt2.X - ((pt2.X - point.X) / 3.0);
                     pt2a.Z = pt2.Z;
@@ -1054,7 +1054,7 @@ namespace Quarovan.WTIStability
 
             // determine organic layer thickness at the polder side toe
             double dZ = pt2.Z - GetTopPleistoceen(pt2.X);
-            if (dZ < 0.000000001)
+            if (dZ < Constants.CAlmostZero)
             {
                 dZ = pt2.Z - profile2D.Geometry.Bottom;
             }

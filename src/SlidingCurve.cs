@@ -223,7 +223,7 @@ namespace Quarovan.WTIStability
 
             double xP = this.PassiveCircle.X;
             double xA = this.ActiveCircle.X;
-            if (xA < xP + 1e-9)
+            if (xA < xP + Constants.CAlmostZero)
             {
                 left = xA;
                 right = xP;

@@ -99,14 +99,14 @@ namespace Quarovan.WTIStability
             {
                 // Grid extent widened by 7.5, clamped to the geometry. Example: geometry left 0
                 // and grid left 10 give 2.5. Requires StabilityModel to be set.
-                return Math.Max(stabilityModel.GeometryData.Left, this.SlipCircleGrid.GridXLeft - 7.5);
+                return Math.Max(stabilityModel.GeometryData.Left, this.SlipCircleGrid.GridXLeft - SlipCircleTangentLine.TangentLineOffset);
             }
         }
         public double XRight
         {
             get
             {
-                return Math.Min(stabilityModel.GeometryData.Right, this.SlipCircleGrid.GridXRight + 7.5);
+                return Math.Min(stabilityModel.GeometryData.Right, this.SlipCircleGrid.GridXRight + SlipCircleTangentLine.TangentLineOffset);
             }
         }
         #endregion

@@ -317,7 +317,7 @@ namespace Quarovan.WTIStability
                         }
                     }
                     else if (soilProfile1D.BottomAquiferLayer == null
-                             || Math.Abs(soilProfile1D.BottomAquiferLayer.TopLevel - soilProfile1D.TopLevel) < 0.000000001)
+                             || Math.Abs(soilProfile1D.BottomAquiferLayer.TopLevel - soilProfile1D.TopLevel) < Constants.CAlmostZero)
                     {
                         // When there is no bottom aquifer, or it starts at the profile top, the
                         // top of the lowest layer is used instead.
@@ -384,7 +384,7 @@ namespace Quarovan.WTIStability
                             // removed. Example: gap 9, spacing 3 first gives 4 parts; 3 times 3 is
                             // 9, so 3 parts remain and the lines lie at 3 and 6.
                             if (Math.Abs((intermediateTangentLinesCount - 1) * boundaryHeightThreshold - (top - bottom))
-                                < 0.000000001)
+                                < Constants.CAlmostZero)
                             {
                                 intermediateTangentLinesCount = Math.Max(intermediateTangentLinesCount - 1, 2);
                             }

@@ -104,7 +104,7 @@ namespace Quarovan.WTIStability
                 // and 30 with geometry left 0 give 2.5. Requires StabilityModel to be set.
                 return Math.Max(this.StabilityModel.GeometryData.Left, 
                                 Math.Min(SlipPlaneLeftGrid.GridXLeft, 
-                                SlipPlaneRightGrid.GridXLeft) - 7.5);
+                                SlipPlaneRightGrid.GridXLeft) - SlipCircleTangentLine.TangentLineOffset);
             }
         }
         public double XRight
@@ -113,7 +113,7 @@ namespace Quarovan.WTIStability
             {
                 return Math.Min(this.StabilityModel.GeometryData.Right, 
                                 Math.Max(SlipPlaneLeftGrid.GridXRight, 
-                                SlipPlaneRightGrid.GridXRight) + 7.5);
+                                SlipPlaneRightGrid.GridXRight) + SlipCircleTangentLine.TangentLineOffset);
             }
         }
         #endregion

@@ -61,8 +61,7 @@ namespace Quarovan.WTIStability.Data.Geo
             double oz = other.BeginPoint.Z - BeginPoint.Z;
             double t = (ox * dz2 - oz * dx2) / denominator;
             double u = (ox * dz1 - oz * dx1) / denominator;
-            const double eps = 1e-9;
-            if (t < -eps || t > 1 + eps || u < -eps || u > 1 + eps)
+            if (t < -Constants.CAlmostZero || t > 1 + Constants.CAlmostZero || u < -Constants.CAlmostZero || u > 1 + Constants.CAlmostZero)
             {
                 return null;
             }
