@@ -239,9 +239,7 @@ namespace Quarovan.WTIStability
                         case SearchAlgorithm.LevenbergMarquardt:
                         case SearchAlgorithm.GeneticAndLevenbergMarquardt:
                             {
-                                ModelOptions model1 = model.ModelOption;
-
-                                if (model1 == ModelOptions.Spencer)
+                                if (model.ModelOption == ModelOptions.Spencer)
                                 {
                                     UpdateSpencerGa(model);
                                 }

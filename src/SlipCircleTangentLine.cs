@@ -376,7 +376,7 @@ namespace Quarovan.WTIStability
                             // Number of parts is the whole spacing count plus one, at least 2.
                             // Example: top 10, bottom 0, spacing 3 gives truncate(3.33)+1 = 4
                             // parts, so lines at 2.5, 5 and 7.5.
-                            double intermediateTangentLinesCount = (int)Math.Max(
+                            double intermediateTangentLinesCount = Math.Max(
                                 Math.Truncate((top - bottom) / boundaryHeightThreshold) + 1,
                                 2); // shaves off decimals, ceil = all decimals
 

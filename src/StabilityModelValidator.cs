@@ -206,9 +206,8 @@ namespace Quarovan.WTIStability
 
                 // Each entry is one slip-plane point. A point may carry several IDs, such as an
                 // out-of-range X plus a Z problem, so both InvalidProperties and ID are scanned.
-                foreach (var validationResult in slipPlaneErrorList)
+                foreach (var vr in slipPlaneErrorList)
                 {
-                    var vr = (ValidationResult) validationResult;
                     foreach (string invalidProperty in vr.InvalidProperties)
                     {
                         if (invalidProperty.Contains(atSamePoint))
@@ -238,8 +237,7 @@ namespace Quarovan.WTIStability
                 foreach (var invalidSlipPlane in invalidSlipPlanes.Distinct())
                 {
                     string errorMessage = LocalizationManager.GetTranslatedText(typeof(StabilityModelValidator), "SlipPlaneOutsideProfile");
-                    var slipPlane = invalidSlipPlane;
-                    errorList.Add(new ValidationResult(ValidationResultType.Warning, errorMessage, "Slip planes", slipPlane));
+                    errorList.Add(new ValidationResult(ValidationResultType.Warning, errorMessage, "Slip planes", invalidSlipPlane));
                 }
 
                 foreach (var slipPlane in model.SlipPlanes)
@@ -248,7 +246,6 @@ namespace Quarovan.WTIStability
                     // Planes with no points are skipped so that Points[0] cannot throw.
                     if (!invalidSlipPlanes.Contains(slipPlane) && slipPlane.Points.Count > 0)
                     {
-                        var sliPlane = slipPlane;
                         string text = LocalizationManager.GetTranslatedText(typeof(StabilityModelValidator),
                                                                             "SlipPlaneBeginPointNotOnSurface");
                         var gp = slipPlane.Points[0];
@@ -258,7 +255,7 @@ namespace Quarovan.WTIStability
                         if (Math.Round(model.GeometryData.GetSurfaceHeight(gp.X), 2) != Math.Round(gp.Z, 2))
                         {
                             errorList.Add(new ValidationResult(ValidationResultType.Warning, text, "Slip planes",
-                                                               sliPlane));
+                                                               slipPlane));
                         }
 
                         text = LocalizationManager.GetTranslatedText(typeof(StabilityModelValidator),
@@ -269,7 +266,7 @@ namespace Quarovan.WTIStability
                         if (Math.Round(model.GeometryData.GetSurfaceHeight(gp.X), 2) != Math.Round(gp.Z, 2))
                         {
                             errorList.Add(new ValidationResult(ValidationResultType.Warning, text, "Slip planes",
-                                                               sliPlane));
+                                                               slipPlane));
                         }
                     }
                 }
@@ -1017,9 +1014,8 @@ namespace Quarovan.WTIStability
 
             // ToArray takes a snapshot, so the loop is not affected if the list changes while
             // iterating.
-            foreach (var validationResult in errorInputList.ToArray())
+            foreach (var vr in errorInputList.ToArray())
             {
-                var vr = (ValidationResult) validationResult;
                 foreach (string property in vr.InvalidProperties)
                 {
                     bool isHorizontal = (property == propertyKey);
