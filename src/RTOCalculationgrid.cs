@@ -361,13 +361,13 @@ namespace Quarovan.WTIStability
             ditchTop = surfaceLine.IsDefined(CharacteristicPointType.DitchPolderSide)
                 ? surfaceLine.CharacteristicPoints.GetGeometryPoint(CharacteristicPointType.DitchPolderSide)
                 : null;
-            GeometryPoint tmp = surfaceLine.IsDefined(CharacteristicPointType.BottomDitchPolderSide)
+            GeometryPoint ditchBottom = surfaceLine.IsDefined(CharacteristicPointType.BottomDitchPolderSide)
                 ? surfaceLine.CharacteristicPoints.GetGeometryPoint(CharacteristicPointType.BottomDitchPolderSide)
                 : null;
 
             // Both ditch points must be marked and have real X values; ditchTop is kept in a field
             // as a side effect.
-            if ((ditchTop != null) && (tmp != null) && (!double.IsNaN(ditchTop.X)) && (!double.IsNaN(tmp.X)))
+            if ((ditchTop != null) && (ditchBottom != null) && (!double.IsNaN(ditchTop.X)) && (!double.IsNaN(ditchBottom.X)))
             {
                 ditchPresent = true;
             }
@@ -888,10 +888,10 @@ namespace Quarovan.WTIStability
 
             GeometryPoint pt3 = SurfaceLine.CharacteristicPoints.GetGeometryPoint(CharacteristicPointType.DikeTopAtRiver);
             GeometryPoint pt2 = SurfaceLine.CharacteristicPoints.GetGeometryPoint(CharacteristicPointType.DikeToeAtPolder);
-            GeometryPoint tmp1 = SurfaceLine.CharacteristicPoints.GetGeometryPoint(CharacteristicPointType.DitchDikeSide);
-            GeometryPoint tmp2 = SurfaceLine.CharacteristicPoints.GetGeometryPoint(CharacteristicPointType.BottomDitchDikeSide);
-            GeometryPoint tmp3 = SurfaceLine.CharacteristicPoints.GetGeometryPoint(CharacteristicPointType.DitchPolderSide);
-            GeometryPoint tmp4 = SurfaceLine.CharacteristicPoints.GetGeometryPoint(CharacteristicPointType.BottomDitchPolderSide);
+            GeometryPoint ditchDikeSide = SurfaceLine.CharacteristicPoints.GetGeometryPoint(CharacteristicPointType.DitchDikeSide);
+            GeometryPoint bottomDitchDikeSide = SurfaceLine.CharacteristicPoints.GetGeometryPoint(CharacteristicPointType.BottomDitchDikeSide);
+            GeometryPoint ditchPolderSide = SurfaceLine.CharacteristicPoints.GetGeometryPoint(CharacteristicPointType.DitchPolderSide);
+            GeometryPoint bottomDitchPolderSide = SurfaceLine.CharacteristicPoints.GetGeometryPoint(CharacteristicPointType.BottomDitchPolderSide);
             GeometryPoint surfaceLevelInside = SurfaceLine.CharacteristicPoints.GetGeometryPoint(CharacteristicPointType.SurfaceLevelInside);
 
             var pt4 = new GeometryPoint();
@@ -899,10 +899,10 @@ namespace Quarovan.WTIStability
 
             if (ditchPresent)
             {
-                pt4.X = Math.Min(pt2.X + 5.0, tmp1.X);
+                pt4.X = Math.Min(pt2.X + 5.0, ditchDikeSide.X);
                 pt4.Z = surfaceLine.Geometry.GetZatX(pt4.X);
 
-                diffBottomDitches = ((tmp1.Z + tmp3.Z) / 2.0) - ((tmp2.Z + tmp4.Z) / 2.0);
+                diffBottomDitches = ((ditchDikeSide.Z + ditchPolderSide.Z) / 2.0) - ((bottomDitchDikeSide.Z + bottomDitchPolderSide.Z) / 2.0);
             }
             else
             {
@@ -944,8 +944,8 @@ namespace Quarovan.WTIStability
             else
             {
                 // organic layer is similar to ditch depth, so slope is based on point level as illustrated in sect. "Spencer_schuivende_wig.pdf"
-                pt5.X = tmp4.X;
-                pt5.Z = tmp4.Z;
+                pt5.X = bottomDitchPolderSide.X;
+                pt5.Z = bottomDitchPolderSide.Z;
                 slope = 1.0;
             }
 

@@ -517,18 +517,18 @@ namespace Quarovan.WTIStability
         {
             bool result = false;
 
-            var b1 = this.stabilityModel.SurfaceLine2.IsDefined(CharacteristicPointType.ShoulderTopInside);
-            var pTeenBG = b1 ? this.stabilityModel.SurfaceLine2.CharacteristicPoints.GetGeometryPoint(CharacteristicPointType.ShoulderTopInside)
+            var isShoulderTopInsideDefined = this.stabilityModel.SurfaceLine2.IsDefined(CharacteristicPointType.ShoulderTopInside);
+            var shoulderTopInside = isShoulderTopInsideDefined ? this.stabilityModel.SurfaceLine2.CharacteristicPoints.GetGeometryPoint(CharacteristicPointType.ShoulderTopInside)
                               : null;
 
-            var b2 = this.stabilityModel.SurfaceLine2.IsDefined(CharacteristicPointType.ShoulderBaseInside);
-            var pDijkzoom = b2 ? this.stabilityModel.SurfaceLine2.CharacteristicPoints.GetGeometryPoint(CharacteristicPointType.ShoulderBaseInside): null;
+            var isShoulderBaseInsideDefined = this.stabilityModel.SurfaceLine2.IsDefined(CharacteristicPointType.ShoulderBaseInside);
+            var shoulderBaseInside = isShoulderBaseInsideDefined ? this.stabilityModel.SurfaceLine2.CharacteristicPoints.GetGeometryPoint(CharacteristicPointType.ShoulderBaseInside): null;
 
-            if (pTeenBG != null && pDijkzoom != null)
+            if (shoulderTopInside != null && shoulderBaseInside != null)
             {
                 // A shoulder counts as present only when both points are defined and the
                 // ShoulderBaseInside point lies left of the ShoulderTopInside point.
-                result = pDijkzoom.X < pTeenBG.X;
+                result = shoulderBaseInside.X < shoulderTopInside.X;
             }
 
             return result;
