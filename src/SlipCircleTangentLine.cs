@@ -255,26 +255,26 @@ namespace Quarovan.WTIStability
 
                 // Determine automatic at boundaries by looking at location of interior points (used for height min top, max bottom)
                 // When there is no interior present, middle of grid is used
-                var pBermCt = this.stabilityModel.SurfaceLine2.CharacteristicPoints.GetGeometryPoint(
+                var dikeToeAtPolder = this.stabilityModel.SurfaceLine2.CharacteristicPoints.GetGeometryPoint(
                     CharacteristicPointType.DikeToeAtPolder);
                 // The vertical position used to read the layers lies midway between two
                 // surface-line points when an inside shoulder exists, else midway between two
                 // other points, and finally midway along the tangent-line x range.
                 if (IsInsideShoulderPresent())
                 {
-                    var pDijkzoom = this.stabilityModel.SurfaceLine2.CharacteristicPoints.GetGeometryPoint(
+                    var shoulderBaseInside = this.stabilityModel.SurfaceLine2.CharacteristicPoints.GetGeometryPoint(
                         CharacteristicPointType.ShoulderBaseInside);
-                    var pTeenBG = this.stabilityModel.SurfaceLine2.CharacteristicPoints.GetGeometryPoint(
+                    var shoulderTopInside = this.stabilityModel.SurfaceLine2.CharacteristicPoints.GetGeometryPoint(
                         CharacteristicPointType.ShoulderTopInside);
-                    xToUse = 0.5 * (pTeenBG.X + pDijkzoom.X);
+                    xToUse = 0.5 * (shoulderTopInside.X + shoulderBaseInside.X);
                 }
                 else
                 {
-                    var pInsteekSloot = this.stabilityModel.SurfaceLine2.CharacteristicPoints.GetGeometryPoint(
+                    var dikeTopAtPolder = this.stabilityModel.SurfaceLine2.CharacteristicPoints.GetGeometryPoint(
                         CharacteristicPointType.DikeTopAtPolder);
-                    if (pInsteekSloot != null && pBermCt != null)
+                    if (dikeTopAtPolder != null && dikeToeAtPolder != null)
                     {
-                        xToUse = 0.5 * (pInsteekSloot.X + pBermCt.X);
+                        xToUse = 0.5 * (dikeTopAtPolder.X + dikeToeAtPolder.X);
                     }
                     else
                     {
@@ -306,10 +306,10 @@ namespace Quarovan.WTIStability
                     // limit is 10 below the DikeToeAtPolder point, but not below the bottom of the geometry.
                     if (soilProfile1D.Layers.Count <= 1)
                     {
-                        if (pBermCt != null)
+                        if (dikeToeAtPolder != null)
                         {
                             bottomAquiferTopLevel = Math.Max(
-                                pBermCt.Z - 10, this.stabilityModel.SoilProfile.Geometry.Bottom);
+                                dikeToeAtPolder.Z - 10, this.stabilityModel.SoilProfile.Geometry.Bottom);
                         }
                         else
                         {
